@@ -1,0 +1,11 @@
+namespace CwtD.Cards
+{
+    /// <summary>
+    /// Card attribute an effect changes.
+    /// </summary>
+    public enum CardAttribute
+    {
+        Number,
+        Color
+    }
+}
