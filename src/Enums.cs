@@ -21,6 +21,7 @@ namespace CwtD
     /// </summary>
     public enum GameState
     {
+        None,
         GameStarted,
         SplashScreen,
         MainMenu,

@@ -2,13 +2,6 @@ using UnityEngine;
 
 namespace CwtD
 {
-    public enum RPS
-    {
-        Rock,
-        Paper,
-        Scissors
-    }
-
     /// <summary>
     /// Type can change during a game through transmutation. OriginalType is fixed, and Restore goes
     /// back to it when the cards return.

@@ -113,9 +113,7 @@ namespace CwtD
 
         public bool SaveSave()
         {
-            
-
-            return false;
+            return SaveSavePC();
         }
 
 

@@ -237,7 +237,7 @@ namespace CwtD
             switch (speaker)
             {
                 case Speaker.Devil:
-                    GameManager.AudioManager.PlayAudio(clip: chosenSound, pitch: DeterminePitch());
+                    GameManager.AudioManager.PlayAudio(iSFX: chosenSound, pitch: DeterminePitch());
                     break;
                 default:
                     break;
