@@ -10,10 +10,14 @@ namespace CwtD
     {
         // One pose per CameraMode, indexed by the mode's value.
         [SerializeField] private Transform[] _cameraPositions;
-        [SerializeField] private float _movementSpeed = 4f;
+        [SerializeField] private float _movementSpeed = 1.5f;
 
         public CameraMode currentMode = CameraMode.Original;
         public bool hasReachedTargetPosition = false;
+
+        private Vector3 _startPosition;
+        private Quaternion _startRotation;
+        private float _progress;
 
         void Start()
         {
@@ -28,22 +32,19 @@ namespace CwtD
                 return;
             }
 
-            Transform cam = Camera.main.transform;
-            cam.position = Vector3.Lerp(cam.position, target.position, _movementSpeed * Time.deltaTime);
-            cam.rotation = Quaternion.Lerp(cam.rotation, target.rotation, _movementSpeed * Time.deltaTime);
-
-            // Lerp only approaches its target, so the camera snaps once it is close.
-            if (Vector3.Distance(cam.position, target.position) < 0.01f)
-            {
-                cam.SetPositionAndRotation(target.position, target.rotation);
-                hasReachedTargetPosition = true;
-            }
+            // Sine-eased move from where the camera was when the mode was set.
+            _progress = Mathf.Min(_progress + _movementSpeed * Time.deltaTime, 1f);
+            float x = Mathf.Sin((_progress - .5f) * Mathf.PI) / 2 + .5f;
+            Camera.main.transform.SetPositionAndRotation(Vector3.Lerp(_startPosition, target.position, x), Quaternion.Lerp(_startRotation, target.rotation, x));
+            hasReachedTargetPosition = _progress >= 1f;
         }
 
         public void SetCameraMode(CameraMode mode)
         {
             currentMode = mode;
             hasReachedTargetPosition = GetPose(mode) == null;
+            Camera.main.transform.GetPositionAndRotation(out _startPosition, out _startRotation);
+            _progress = 0f;
         }
 
         private Transform GetPose(CameraMode mode)

@@ -12,7 +12,8 @@ namespace CwtD.Tests
 
         public SaveFileTests()
         {
-            Directory.CreateDirectory(_home);
+            // The save goes under the user's Documents folder, which must exist to be found.
+            Directory.CreateDirectory(Path.Combine(_home, "Documents"));
             Environment.SetEnvironmentVariable("HOME", _home);
         }
 
