@@ -227,9 +227,8 @@ namespace CwtD
                 else
                 {
                     // Otherwise plays cards from the highest priority down until one scores below
-                    // 9. The loop stops before index 0, so the lowest-priority card is never
-                    // played here.
-                    for (int i = cardPlayList.Count - 1; i > 0; i--)
+                    // 9.
+                    for (int i = cardPlayList.Count - 1; i >= 0; i--)
                     {
                         if (cardPlayList.Keys[i] < 9)
                         {
