@@ -84,15 +84,16 @@ namespace CwtD.Example
             GameObject check = Make.Object("MainSceneCheck");
             PersistentCheck persistentCheck = Make.Add<PersistentCheck>(check, ("_whatTheGameStateShouldBe", GameState.InGame));
 
-            // One pose per CameraMode, in the enum's order; Cutscene has none (the CutsceneManager moves the camera).
+            // A pose per CameraMode the duel uses, in the enum's order; Devil and RoundIndicator are not used, and
+            // Cutscene has none (the CutsceneManager moves the camera then).
             GameObject hub = Make.Object("TableCameraHub");
             Transform Pose(string name, Vector3 position) => Make.Object(name, hub.transform, position).transform;
             Transform[] poses =
             {
                 Pose("OriginalPose", Vector3.zero), Pose("LeftPose", new Vector3(-0.8f, 0f, 0.5f)), Pose("RightPose", new Vector3(0.8f, 0f, 0.5f)),
-                Pose("DownPose", new Vector3(0f, -0.4f, 0.5f)), Pose("DevilPose", new Vector3(0f, 0.6f, 2f)),
+                Pose("DownPose", new Vector3(0f, -0.4f, 0.5f)), null,
                 Pose("FiendLeftPose", new Vector3(-0.8f, 0.4f, 1f)), Pose("FiendRightPose", new Vector3(0.8f, 0.4f, 1f)),
-                Pose("RoundIndicatorPose", new Vector3(0f, 0.3f, 0.5f)), Pose("PlayedCardPose", new Vector3(0f, -0.2f, 1.2f)), null,
+                null, Pose("PlayedCardPose", new Vector3(0f, -0.2f, 1.2f)), null,
                 Pose("RecoverCardPose", new Vector3(-0.9f, 0.25f, 1.5f)), Pose("CheeseEatingPose", new Vector3(0f, -0.2f, 0.8f)),
             };
             CameraControl cameraControl = Make.Add<CameraControl>(hub, ("_cameraPositions", poses));
@@ -319,9 +320,9 @@ namespace CwtD.Example
         }
 
         /// <summary>
-        /// What stands around the table: the gramophone, candles, a floating skull, the friend's arm that the
-        /// method caller's events cut off (with its sound), and the devil's body, which takes the pointer and
-        /// does nothing.
+        /// What stands around the table: the gramophone, candles, a floating skull, the arms that the method
+        /// caller's events cut off (with their sound), and the devil's body, which takes the pointer and does
+        /// nothing.
         /// </summary>
         private static void BuildTableProps(Transform devil)
         {
@@ -338,17 +339,23 @@ namespace CwtD.Example
             }
             Make.Add<SpecialFloat>(Make.Object("FloatingSkull", null, new Vector3(0f, 1.2f, 3.5f)), ("floatSpeed", 0.5f), ("floatHeight", 0.05f));
 
-            GameObject cutter = Make.Object("Friend1ArmCutter", null, new Vector3(1.1f, 0f, 1.5f));
-            Rigidbody arm = Make.Object("Friend1Arm", cutter.transform, new Vector3(0.15f, -0.1f, 0f)).AddComponent<Rigidbody>();
-            arm.isKinematic = true;
-            LimbCutter limbCutter = Make.Add<LimbCutter>(cutter, ("_limbRigidbody", arm), ("_limbSize", new Vector3(0.05f, 0.25f, 0.05f)),
-                ("_flightDirection", new Vector3(1f, 2f, 0f)), ("_flightTorque", new Vector3(0f, 0f, 5f)));
-            SoundPlayer limbSound = Make.Add<SoundPlayer>(Make.Object("LimbSound", cutter.transform), ("_soundEffect", EGameSFX._LIMB),
-                ("_randomPitch", true), ("_pitchMin", 0.9f), ("_pitchMax", 1.1f), ("_playOnEnable", false));
-            var cutArm = new UnityEvent();
-            cutArm.AddPersistentListener(limbCutter, "CutLimb");
-            cutArm.AddPersistentListener(limbSound, "PlaySound");
-            Make.Add<MethodCaller>(Make.Object("MethodCaller"), ("_methods", new List<UnityEvent> { cutArm }));
+            // Each of the method caller's events cuts an arm off (as the animations' events would call it), with a sound.
+            var cuts = new List<UnityEvent>();
+            foreach ((string name, Vector3 position) in new[] { ("Friend1", new Vector3(1.1f, 0f, 1.5f)), ("Fiend1", new Vector3(-0.7f, 0.5f, 3.5f)) })
+            {
+                GameObject cutter = Make.Object(name + "ArmCutter", null, position);
+                Rigidbody arm = Make.Object(name + "Arm", cutter.transform, new Vector3(0.15f, -0.1f, 0f)).AddComponent<Rigidbody>();
+                arm.isKinematic = true;
+                LimbCutter limbCutter = Make.Add<LimbCutter>(cutter, ("_limbRigidbody", arm), ("_limbSize", new Vector3(0.05f, 0.25f, 0.05f)),
+                    ("_flightDirection", new Vector3(1f, 2f, 0f)), ("_flightTorque", new Vector3(0f, 0f, 5f)));
+                SoundPlayer limbSound = Make.Add<SoundPlayer>(Make.Object(name + "LimbSound", cutter.transform), ("_soundEffect", EGameSFX._LIMB),
+                    ("_randomPitch", true), ("_pitchMin", 0.9f), ("_pitchMax", 1.1f), ("_playOnEnable", false));
+                var cut = new UnityEvent();
+                cut.AddPersistentListener(limbCutter, "CutLimb");
+                cut.AddPersistentListener(limbSound, "PlaySound");
+                cuts.Add(cut);
+            }
+            Make.Add<MethodCaller>(Make.Object("MethodCaller"), ("_methods", cuts));
 
             GameObject devilBody = Make.Clickable("DevilBody", null, devil.position, new Vector3(0.5f, 0.6f, 0.1f));
             Make.Add<DummyInteractable>(devilBody, ("_fakeParent", devil));
