@@ -51,6 +51,7 @@ namespace CwtD
         public void DiscardCard(CardGameobject card)
         {
             card.transform.parent = null;
+            card.IsInteractable = false;
             discardedCards.PutCardToSide(card);
         }
 
