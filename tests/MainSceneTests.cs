@@ -42,18 +42,11 @@ namespace CwtD.Tests
 
         private string Run(string commands, int seed = 0)
         {
-            Environment.SetEnvironmentVariable("CWTD_SEED", seed == 0 ? null : seed.ToString());
-            try
-            {
-                string output = _start.Run(commands);
-                Assert.DoesNotContain("Exception: ", output);
-                Assert.DoesNotContain("Error: ", output);
-                return output;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("CWTD_SEED", null);
-            }
+            _start.Seed = seed == 0 ? null : seed;
+            string output = _start.Run(commands);
+            Assert.DoesNotContain("Exception: ", output);
+            Assert.DoesNotContain("Error: ", output);
+            return output;
         }
 
         private static string Repeat(string commands, int times)

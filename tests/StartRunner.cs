@@ -21,6 +21,9 @@ namespace CwtD.Tests
             Directory.CreateDirectory(Path.Combine(Home, "Documents"));
         }
 
+        /// <summary>Seeds UnityEngine.Random in the starts that follow (CWTD_SEED), so they repeat exactly.</summary>
+        public int? Seed { get; set; }
+
         public string PlayerPrefs => File.Exists(Path.Combine(Home, ".cwtd-playerprefs.json")) ? File.ReadAllText(Path.Combine(Home, ".cwtd-playerprefs.json")) : "";
 
         /// <summary>One start: the commands, one a line; returns what it printed.</summary>
@@ -40,6 +43,7 @@ namespace CwtD.Tests
                 info.ArgumentList.Add(scene);
             }
             info.Environment["HOME"] = Home;
+            info.Environment["CWTD_SEED"] = Seed?.ToString();
             using Process process = Process.Start(info);
             var output = process.StandardOutput.ReadToEndAsync();
             var errors = process.StandardError.ReadToEndAsync();

@@ -246,6 +246,8 @@ namespace CwtD.Example
             Make.Add<SpecialCardDescription>(description, ("_text", Make.Text(description)), ("_textSpeed", 100f));
 
             BuildTableProps(devil.transform);
+            // The prototype's special card button, left in the scene with no card assigned.
+            Make.Add<PlaceholderSpecialCardButton>(Make.Object("PlaceholderSpecialCardButton"), ("GameplayManager", gameplay));
 
             // The cutscene manager, its director and the camera transform its timelines move.
             GameObject cutsceneCamera = Make.Object("CutsceneCamera");
