@@ -51,14 +51,12 @@ namespace UnityEngine.Localization.Settings
         private static Locale s_selected;
         private static readonly Dictionary<string, Dictionary<string, Dictionary<string, string>>> s_tables = new();
 
-        public static event Action<Locale> SelectedLocaleChanged;
-
         public static ILocalesProvider AvailableLocales => s_provider ??= new Provider();
 
         public static Locale SelectedLocale
         {
             get => s_selected ??= AvailableLocales.Locales[0];
-            set { s_selected = value; SelectedLocaleChanged?.Invoke(value); }
+            set => s_selected = value;
         }
 
         internal static string Lookup(string table, string entry)

@@ -24,16 +24,10 @@ namespace UnityEngine
             var local = new Vector3((2 * p.x - 1) * TanHalf * aspect, (2 * p.y - 1) * TanHalf, 1f);
             return new Ray(transform.position, transform.rotation * local);
         }
-        public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(new Vector3(p.x / Screen.width, p.y / Screen.height, p.z));
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
             var l = Quaternion.Inverse(transform.rotation) * (position - transform.position);
             return new Vector3(l.x / (l.z * TanHalf * aspect) * 0.5f + 0.5f, l.y / (l.z * TanHalf) * 0.5f + 0.5f, l.z);
-        }
-        public Vector3 WorldToScreenPoint(Vector3 position)
-        {
-            var v = WorldToViewportPoint(position);
-            return new Vector3(v.x * Screen.width, v.y * Screen.height, v.z);
         }
     }
 
