@@ -130,10 +130,9 @@ namespace CwtD
             // value, so values above 1 stay at the end state.
             while (progressLinear < 1.1f)
             {
-                // At progressLinear 0, Log10(0) is negative infinity; this x counts for nothing
-                // there because the Lerp below uses progressLinear itself as the weight. At 0.01,
-                // x is 4/6, about 0.67.
-                float x = Mathf.Log10(progressLinear * 1000000) / 6; // Smooth curve for contrast animation
+                // Below 0.000001 the log is held at 0, so x never becomes negative infinity (which
+                // would make the contrast NaN). At 0.01, x is 4/6, about 0.67.
+                float x = Mathf.Log10(Mathf.Max(1f, progressLinear * 1000000)) / 6; // Smooth curve for contrast animation
                 _grabPassMaterial.SetFloat("_Brightness", Mathf.Lerp(.2f, 1f, progressLinear));
                 _grabPassMaterial.SetFloat("_DarknessCircle", Mathf.Lerp(10f, 0f, progressLinear));
                 _grabPassMaterial.SetFloat("_Blur", Mathf.Lerp(1f, 0f, progressLinear));

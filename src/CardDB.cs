@@ -67,9 +67,9 @@ namespace CwtD
 
             for (int i = resalt.Count - 1; i > 0; i--)
             {
-                // Range with int bounds excludes the upper bound, so the index is drawn from
-                // 0..i-1 and the card at i is always swapped with an earlier one.
-                int rando = UnityEngine.Random.Range(0, i);
+                // Range with int bounds excludes the upper bound, so the index is drawn from 0..i
+                // and the card at i may stay where it is.
+                int rando = UnityEngine.Random.Range(0, i + 1);
 
                 (resalt[i], resalt[rando]) = (resalt[rando], resalt[i]);
             }

@@ -338,8 +338,7 @@ namespace CwtD
         }
 
         /// <summary>
-        /// The card is not taken out of the owner's list here, so the same card can be played
-        /// again.
+        /// The card is taken out of the owner's list, so each card is played once.
         /// </summary>
         public bool PlaySpecialCard(bool isDevil, SpecialCard card)
         {
@@ -368,6 +367,7 @@ namespace CwtD
                 Debug.LogError("Can't play a special card you don't own!");
                 return false;
             }
+            (isDevil ? _devilSpecialCards : _pcSpecialCards).Remove(card);
             
             SpecialCardPlayed?.Invoke(isDevil, card);
 
@@ -496,6 +496,22 @@ namespace CwtD
             }
             // The caller's list is kept by reference, not copied.
             _allowedSpecialCards = allowedCards;
+
+            // Nothing of the last game carries over: cards in hand as dealt, no special cards, no
+            // effect waiting for a round.
+            foreach (RPSCard[] cards in new[] { _pcRPSCards, _devilRPSCards })
+            {
+                foreach (RPSCard card in cards)
+                {
+                    card.OnTable = false;
+                    if (card.Restore()) {
+                        RPSCardTransmuted?.Invoke(card, card.Type);
+                    }
+                }
+            }
+            _pcSpecialCards.Clear();
+            _devilSpecialCards.Clear();
+            FinishRound();
 
             // Must be set before cards are handed out, since giving cards sends events to
             // listeners.

@@ -94,13 +94,19 @@ namespace CwtD
         }
 
         /// <summary>
-        /// Director and gameplay events are hooked here, while subtitles and prompt are hooked in
-        /// Start because their references only exist after Start runs.
+        /// Director and gameplay events are hooked here, while subtitles and prompt are first hooked
+        /// in Start because their references only exist after Start runs; a later enable hooks them
+        /// again.
         /// </summary>
         private void OnEnable()
         {
             _director.stopped += OnTimelineFinished;
             _gameplayManager.GameFinished += OnGameFinished;
+            if (_subtitles != null)
+            {
+                _subtitles.InputSubtitlesEnded += OnSubtitlesFinished;
+                _dialoguePrompt.PromptAnswered += OnPromptAnswered;
+            }
         }
 
         /// <summary>
@@ -191,6 +197,7 @@ namespace CwtD
                     if(DebugReset)
                     {
                         SceneManager.LoadScene("MainScene", LoadSceneMode.Single);
+                        return;
                     }
                     DoNextSequence();
                 }
@@ -579,12 +586,13 @@ namespace CwtD
         }
 
         /// <summary>
-        /// The target is built from the x, y and z parts of the stored quaternion, not from its
-        /// Euler angles, so the two untouched axes do not keep their angle values.
+        /// The two untouched axes keep their Euler angles: those of the stored target while a turn
+        /// runs, else those of the camera.
         /// </summary>
         public void SetCameraRotationX(float xRotation)
         {
-            Vector3 targetRotation = new Vector3(xRotation, _cameraTargetRotation.y, _cameraTargetRotation.z);
+            Vector3 targetRotation = (_cameraRotationChanges ? _cameraTargetRotation : _cameraTransform.rotation).eulerAngles;
+            targetRotation.x = xRotation;
             _cameraTargetRotation = Quaternion.Euler(targetRotation);
             _cameraRotationChanges = true;
             _cameraRotationProgress = 0.0f;
@@ -595,7 +603,8 @@ namespace CwtD
 
         public void SetCameraRotationY(float yRotation)
         {
-            Vector3 targetRotation = new Vector3(_cameraTargetRotation.x, yRotation, _cameraTargetRotation.z);
+            Vector3 targetRotation = (_cameraRotationChanges ? _cameraTargetRotation : _cameraTransform.rotation).eulerAngles;
+            targetRotation.y = yRotation;
             _cameraTargetRotation = Quaternion.Euler(targetRotation);
             _cameraRotationChanges = true;
             _cameraRotationProgress = 0.0f;
@@ -604,7 +613,8 @@ namespace CwtD
 
         public void SetCameraRotationZ(float zRotation)
         {
-            Vector3 targetRotation = new Vector3(_cameraTargetRotation.x, _cameraTargetRotation.y, zRotation);
+            Vector3 targetRotation = (_cameraRotationChanges ? _cameraTargetRotation : _cameraTransform.rotation).eulerAngles;
+            targetRotation.z = zRotation;
             _cameraTargetRotation = Quaternion.Euler(targetRotation);
             _cameraRotationChanges = true;
             _cameraRotationProgress = 0.0f;
@@ -612,12 +622,13 @@ namespace CwtD
         }
 
         /// <summary>
-        /// Each axis setter changes one axis of the stored target and restarts the eased move from
-        /// the camera's current position.
+        /// Each axis setter changes one axis of the stored target (of the camera's position when no
+        /// move runs) and restarts the eased move from the camera's current position.
         /// </summary>
         public void SetCameraPositionX(float xPosition)
         {
-            Vector3 targetPosition = new Vector3(xPosition, _cameraTargetPosition.y, _cameraTargetPosition.z);
+            Vector3 targetPosition = _cameraPositionChanges ? _cameraTargetPosition : _cameraTransform.position;
+            targetPosition.x = xPosition;
             _cameraTargetPosition = targetPosition;
             _cameraPositionChanges = true;
             _cameraPositionProgress = 0.0f;
@@ -626,7 +637,8 @@ namespace CwtD
 
         public void SetCameraPositionY(float yPosition)
         {
-            Vector3 targetPosition = new Vector3(_cameraTargetPosition.x, yPosition, _cameraTargetPosition.z);
+            Vector3 targetPosition = _cameraPositionChanges ? _cameraTargetPosition : _cameraTransform.position;
+            targetPosition.y = yPosition;
             _cameraTargetPosition = targetPosition;
             _cameraPositionChanges = true;
             _cameraPositionProgress = 0.0f;
@@ -635,7 +647,8 @@ namespace CwtD
 
         public void SetCameraPositionZ(float zPosition)
         {
-            Vector3 targetPosition = new Vector3(_cameraTargetPosition.x, _cameraTargetPosition.y, zPosition);
+            Vector3 targetPosition = _cameraPositionChanges ? _cameraTargetPosition : _cameraTransform.position;
+            targetPosition.z = zPosition;
             _cameraTargetPosition = targetPosition;
             _cameraPositionChanges = true;
             _cameraPositionProgress = 0.0f;

@@ -82,7 +82,7 @@ namespace CwtD
 
             List<CardGameobject> devilStack = new List<CardGameobject>(Array.FindAll(devilCards, x => !x.RPSCard.OnTable));
             List<CardGameobject> pcTableCards = new List<CardGameobject>(Array.FindAll(devilCards, x => x.RPSCard.OnTable));
-            List<CardGameobject> pcStack = new List<CardGameobject>(Array.FindAll(pcCards, x => x.RPSCard.OnTable));
+            List<CardGameobject> pcStack = new List<CardGameobject>(Array.FindAll(pcCards, x => !x.RPSCard.OnTable));
 
             int rockCount = 0;
             int paperCount = 0;
@@ -218,11 +218,19 @@ namespace CwtD
             // Keys are in ascending order, so the last entry holds the highest priority.
             if (cardPlayList.Keys[cardPlayList.Count - 1] >= 10)
             {
-                // Low fear, or owning only one special card, plays just the top card. This branch
-                // does not reset the healing or cheese counters.
+                // Low fear, or owning only one special card, plays just the top card.
                 if (fear < 40 || ownedSpecialCards.Count == 1)
                 {
                     resalt.Add(cardPlayList.Values[cardPlayList.Count - 1]);
+
+                    if (resalt[0].SpecialCard == SpecialCard.Healing)
+                    {
+                        _timeSinceLastHealingCard = 0;
+                    }
+                    else if (resalt[0].SpecialCard == SpecialCard.Cheese)
+                    {
+                        _timeSinceLastCheeseCard = 0;
+                    }
                 }
                 else
                 {

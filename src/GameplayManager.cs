@@ -695,8 +695,9 @@ namespace CwtD
         {
             _cardGameLogic.SetSpecialInputResult(result);
             _waitingForSpecialInput = false;
-            // This returns to CardPlaying directly, without going back through Blocked.
-            _gamePhase = GamePhase.CardPlaying;
+            // Back through Blocked, so the player plays on only once the events the result raised
+            // have run.
+            _gamePhase = GamePhase.Blocked;
         }
 
         /// <summary>
@@ -1358,6 +1359,7 @@ namespace CwtD
                         break;
                     case 6:
                         _friend1Animator.Play("Fr_Death");
+                        OnCharacterDied(true);
                         break;
                     case 5:
                         _friend2Animator.Play("Fr_LeftLimbLost");
@@ -1367,6 +1369,7 @@ namespace CwtD
                         break;
                     case 3:
                         _friend2Animator.Play("Fr_Death");
+                        OnCharacterDied(true);
                         break;
                     case 2:
                         _playerArmLeftAnimator.Play("P_LoseArmLeft");
@@ -1535,8 +1538,7 @@ namespace CwtD
             GameManager.SaveFile.HowManyTimesHaveFriendsDiedInTotal += _deadFriendsThisRound;
 
             GameManager.SaveFile.HowManyLimbsHasThePlayerLostInTotal += _lostLimbsThisRound;
-            // This value is added to rather than replaced.
-            GameManager.SaveFile.HowManyLimbsHasThePlayerLostLastGame += _lostLimbsThisRound;
+            GameManager.SaveFile.HowManyLimbsHasThePlayerLostLastGame = _lostLimbsThisRound;
             GameManager.SaveFile.SaveSave();
 
             foreach(CardGameobject specialCard in _pCSpecialCards)
@@ -1547,6 +1549,8 @@ namespace CwtD
             {
                 specialCard.Vanish();
             }
+            _pCSpecialCards.Clear();
+            _devilSpecialCards.Clear();
             // All discarded cards are pulled back into the hands, so the next StartGame begins
             // with full hands.
             _pCDiscardedCards.RecoverAllCards(_pcHand);

@@ -37,11 +37,10 @@ namespace CwtD
                 int objectsCounted = 0;
                 for (int j = 0; j < _glows.Count; j++)
                 {
-                    // Only glows closer than 0.2 are counted. The glow itself is at distance 0, so
-                    // objectsCounted is always at least 1.
+                    // Only other glows closer than 0.2 are counted.
                     float distance = Mathf.Min(.2f, Vector3.Distance(_glows[j].transform.position, _glows[i].transform.position));
 
-                    if (distance != .2f)
+                    if (distance != .2f && j != i)
                     {
                         // Scaled so a distance of 0.2 would map to 2; closer glows give smaller
                         // values.
@@ -50,7 +49,8 @@ namespace CwtD
                     }
                 }
 
-                totalProximityIntensity /= objectsCounted;
+                // A glow with no other near it gets the full 2.
+                totalProximityIntensity = objectsCounted == 0 ? 2f : totalProximityIntensity / objectsCounted;
 
                 // The floor of 0.2 keeps tightly stacked cards from losing their glow entirely.
                 _glows[i].ProximityIntensity = Mathf.Max(.2f, totalProximityIntensity);

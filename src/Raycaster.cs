@@ -48,11 +48,6 @@ namespace CwtD
                 hit.collider.gameObject.GetComponent<IInteractable>().Point = hit.point;
             }
 
-            if (Input.GetMouseButtonUp(0) && _slidOff)
-            {
-                _slidOff = false;
-            }
-
             if (!_slidOff && hit.collider != null)
             {
                 if (Input.GetMouseButtonDown(0))
@@ -63,6 +58,12 @@ namespace CwtD
                 {
                     hit.collider.GetComponent<IInteractable>().OnClickRelease();
                 }
+            }
+
+            // Cleared only after the release was skipped, so an object slid onto gets no release.
+            if (Input.GetMouseButtonUp(0) && _slidOff)
+            {
+                _slidOff = false;
             }
 
             // _holdingDown is frozen while slid off.

@@ -104,8 +104,8 @@ namespace CwtD
             newVerts[vertexIndex + 3] = Vector3.LerpUnclamped(offset, initialVerts[vertexIndex + 3] + positionOffset, size);
 
             // Set the geometry
-            _text.textInfo.meshInfo[0].mesh.vertices = _text.textInfo.meshInfo[0].vertices;
-            _text.UpdateGeometry(mesh: _text.textInfo.meshInfo[0].mesh, index: characterIndex);
+            _text.textInfo.meshInfo[meshIndex].mesh.vertices = _text.textInfo.meshInfo[meshIndex].vertices;
+            _text.UpdateGeometry(mesh: _text.textInfo.meshInfo[meshIndex].mesh, index: meshIndex);
         }
 
         #endregion

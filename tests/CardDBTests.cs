@@ -20,11 +20,11 @@ namespace CwtD.Tests
             Assert.Equal("NumberedDescription", tutorial[1].Description.TableEntryReference);
             Assert.Equal(new[] { "Masterpiece", null, "Nothing" }, tutorial[1].NumberSprites.Select(t => t?.name));
 
-            // Shuffled: every card moves (each is swapped with an earlier one, from the last down).
+            // Shuffled: the listed cards in any order, so in some decks a card keeps its listed place.
             string[] listed = { "1 Red", "2 Green", "3 Blue", "4 Yellow", "0 Black" };
-            string[] starter = CardDB.GetDeckByName("Starter").Select(c => $"{c.Number} {c.Color}").ToArray();
-            Assert.Equal(listed.OrderBy(s => s), starter.OrderBy(s => s));
-            Assert.All(Enumerable.Range(0, listed.Length), i => Assert.NotEqual(listed[i], starter[i]));
+            List<string[]> starters = Enumerable.Range(0, 200).Select(_ => CardDB.GetDeckByName("Starter").Select(c => $"{c.Number} {c.Color}").ToArray()).ToList();
+            Assert.All(starters, starter => Assert.Equal(listed.OrderBy(s => s), starter.OrderBy(s => s)));
+            Assert.Contains(starters, starter => Enumerable.Range(0, listed.Length).Any(i => listed[i] == starter[i]));
 
             Assert.Throws<ArgumentException>(() => CardDB.GetDeckByName("No such deck"));
         }

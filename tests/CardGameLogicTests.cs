@@ -184,7 +184,12 @@ namespace CwtD.Tests
             Assert.Equal(0, Health(devilLoses));
             Assert.False(_game.PlayCards(_game.GetPlayerCardsInHand()[0], _game.GetDevilCardsInHand()[0]));
             Assert.False(_game.PlaySpecialCard(false, SpecialCard.MultiplyDamage));
+            _pool[0] = SpecialCard.Healing;
             Assert.True(_game.StartGame(GameType.Normal, _pool));
+            // Nothing of the last game stays: full hands, and only the new game's special cards.
+            Assert.Equal((6, 6), (_game.GetPlayerCardsInHand().Count, _game.GetDevilCardsInHand().Count));
+            Assert.False(_game.PlaySpecialCard(false, SpecialCard.MultiplyDamage));
+            Assert.True(_game.PlaySpecialCard(false, SpecialCard.Healing));
         }
 
         // ---- Special cards given out ----
@@ -383,6 +388,15 @@ namespace CwtD.Tests
             Assert.False(_game.PlaySpecialCard(isDevil, SpecialCard.MultiplyDamage));
             Assert.Equal(1, _game.DamageMultiplier);
             Assert.Empty(_log);
+        }
+
+        [Fact]
+        public void PlayedSpecialCard_IsNoLongerOwned()
+        {
+            Start(GameType.Normal, SpecialCard.MultiplyDamage);
+            PlaySpecial(false, SpecialCard.MultiplyDamage, 3);
+            Assert.False(_game.PlaySpecialCard(false, SpecialCard.MultiplyDamage));
+            Assert.Equal(8, _game.DamageMultiplier);
         }
     }
 }

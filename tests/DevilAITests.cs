@@ -119,6 +119,17 @@ namespace CwtD.Tests
             Assert.All(played, c => Assert.Same(cards.First(o => o.SpecialCard == c.SpecialCard), c));
         }
 
+        /// <summary>Card removal scores 2 per player card off the hand (plus 0..2): played from one card left.</summary>
+        [Fact]
+        public void RemovesAPlayerCardOnlyWhenThePlayerIsLowOnCards()
+        {
+            List<CardGameobject> removal = Specials("RemoveOpponentCard");
+            for (int i = 0; i < 10; i++)
+                Assert.Equal("", Kinds(Play(removal)));
+            Table(_pc, 0, 1, 2, 3, 4);
+            Assert.Equal("RemoveOpponentCard", Kinds(Play(removal)));
+        }
+
         /// <summary>Healing scores 3 and cheese 2 per turn since each was last played (high fear).</summary>
         [Fact]
         public void PlayingHealingOrCheeseRestartsItsCount()

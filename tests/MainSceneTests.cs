@@ -225,7 +225,7 @@ namespace CwtD.Tests
 
             // Won: the devil and his fiends are reborn, the counters go to the save and the story goes on:
             // the condition on the save's lost limbs is true.
-            List<string[]> shows = Shows(Run(ToDuel + Repeat(round, 51) + "wait 12\nshow\nclick DevilBody\nwait 3\nshow\n", seed: 5));
+            List<string[]> shows = Shows(Run(ToDuel + Repeat(round, 41) + "wait 12\nshow\nclick DevilBody\nwait 3\nshow\n", seed: 61));
             string[] won = shows[shows.Count - 2];
             Assert.Equal("D_Respawn", Value(won, "animator Devil"));
             Assert.Equal("FI_Respawn", Value(won, "animator Fiend1"));
@@ -236,7 +236,7 @@ namespace CwtD.Tests
             Assert.Equal("Persistent, MainMenu", Value(shows.Last(), "scenes"));
 
             // Lost: the helmet comes down, blood, the death screen, and its button back to the main menu.
-            shows = Shows(Run(ToDuel + Repeat(round, 60) + "show\nclick ReturnButton\nwait 3\nshow\n", seed: 6));
+            shows = Shows(Run(ToDuel + Repeat(round, 41) + "show\nclick ReturnButton\nwait 3\nshow\n", seed: 53));
             string[] dead = shows[shows.Count - 2];
             Assert.Equal("PlayerHelmetLowering", Value(dead, "animator PlayerHelmet"));
             Assert.Equal("Cutscene", Value(dead, "camera TableCameraHub"));
