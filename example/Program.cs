@@ -202,7 +202,10 @@ namespace CwtD.Example
             {
                 return;
             }
-            foreach (Component component in target.GetComponents<Component>())
+            // "Type.Method" calls it on that component only.
+            string[] typed = method.Split('.');
+            method = typed[typed.Length - 1];
+            foreach (Component component in target.GetComponents<Component>().Where(c => typed.Length == 1 || c.GetType().Name == typed[0]))
             {
                 for (Type type = component.GetType(); type != null; type = type.BaseType)
                 {

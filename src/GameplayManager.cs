@@ -473,6 +473,8 @@ namespace CwtD
                 _pcHealth = 9;
                 _devilHealth = 9;
             }
+            // Events the last game queued after its end are dropped.
+            _gameEvents.Clear();
             _cardGameLogic.StartGame(gameType, whiteListedSpecialCards);
             _gameInProgress = true;
             _deadFriendsThisRound = 0;
@@ -1551,8 +1553,12 @@ namespace CwtD
             }
             _pCSpecialCards.Clear();
             _devilSpecialCards.Clear();
-            // All discarded cards are pulled back into the hands, so the next StartGame begins
-            // with full hands.
+            // The last round's cards are put aside here, as their own event is queued after this
+            // one. All discarded cards are then pulled back into the hands, so the next StartGame
+            // begins with full hands.
+            _pCDiscardedCards.PutCardToSide(_lastPlayedPCCard);
+            _devilDiscardedCards.PutCardToSide(_lastPlayedDevilCard);
+            MakeCardsLookNormal();
             _pCDiscardedCards.RecoverAllCards(_pcHand);
             _devilDiscardedCards.RecoverAllCards(_devilHand);
 

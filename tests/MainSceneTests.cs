@@ -40,10 +40,10 @@ namespace CwtD.Tests
             _start.Dispose();
         }
 
-        private string Run(string commands, int seed = 0)
+        private string Run(string commands, int seed = 0, string scene = null)
         {
             _start.Seed = seed == 0 ? null : seed;
-            string output = _start.Run(commands);
+            string output = _start.Run(commands, scene);
             Assert.DoesNotContain("Exception: ", output);
             Assert.DoesNotContain("Error: ", output);
             return output;
@@ -105,6 +105,14 @@ namespace CwtD.Tests
             Assert.Equal("Persistent, MainMenu", Value(shows[6], "scenes"));
             Assert.Equal("MainMenu, in game: CutsceneIn", Value(shows[6], "state"));
             Assert.Equal("MainMenu", Value(shows[6], "music"));
+        }
+
+        [Fact]
+        public void StoryGoesOnAfterTheCutsceneManagerIsDisabledAndEnabledAgain()
+        {
+            string[] show = Shows(Run(ToStory + "call CutsceneManager CutsceneManager.set_enabled false\ncall CutsceneManager CutsceneManager.set_enabled true\n"
+                + "click DevilBody\nwait 2.5\nclick DevilBody\nwait 1\nshow\n"))[0];
+            Assert.Equal("InGame, in game: Prompt", Value(show, "state"));
         }
 
         [Fact]
@@ -245,6 +253,21 @@ namespace CwtD.Tests
             Assert.Equal("Persistent, MainMenu", Value(shows.Last(), "scenes"));
             Assert.Equal("MainMenu, in game: CardGameIn", Value(shows.Last(), "state"));
             Assert.Null(Value(shows.Last(), "text DeathTitle"));
+        }
+
+        /// <summary>The developer menu's duel button starts a second duel at the same table after a won one.</summary>
+        [Fact]
+        public void SecondDuelAfterAWonOneStartsAfresh()
+        {
+            string round = ClickHand + "wait 3\n" + Repeat("key Space\n", 26) + "show\n";
+            string duel = "call SequenceButton(Clone)#6 Pressed\nwait 4\n";
+            List<string[]> shows = Shows(Run("wait 0.5\n" + duel + Repeat(round, 50) + "wait 12\nshow\n" + duel + "show\n" + Repeat(round, 20), seed: 69, scene: "MainScene"));
+            Assert.Equal("D_Respawn", Value(shows[50], "animator Devil"));
+            // Full hands and only the new duel's three special cards; played on until the hands come back.
+            Assert.Equal(6, CardsInHand(shows[51]));
+            Assert.Equal(3, PlayerSpecialCards(shows[51]));
+            Assert.Equal(6, CardsInHand(shows.Last()));
+            Assert.Equal(5, PlayerSpecialCards(shows.Last()));
         }
 
         [Fact]
