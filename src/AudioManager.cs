@@ -142,9 +142,8 @@ namespace CwtD
             private set 
             {
                 _masterVolume = value;
-                // Persisted under "MasterVolume", the key Start reads back. Both places must keep
-                // the same key.
-                PlayerPrefs.SetFloat("MasterVolume", value);
+                // Persisted under Constants.MasterVolume, the key Start reads back.
+                PlayerPrefs.SetFloat(Constants.MasterVolume, value);
             }
         }
 
@@ -157,7 +156,7 @@ namespace CwtD
             private set 
             {
                 _musicVolume = value;
-                PlayerPrefs.SetFloat("MusicVolume", value);
+                PlayerPrefs.SetFloat(Constants.MusicVolume, value);
             }
         }
 
@@ -170,7 +169,7 @@ namespace CwtD
             private set 
             {
                 _sfxVolume = value;
-                PlayerPrefs.SetFloat("SfxVolume", value);
+                PlayerPrefs.SetFloat(Constants.SfxVolume, value);
             }
         }
         #endregion
@@ -180,17 +179,17 @@ namespace CwtD
         /// </summary>
         void Start()
         {
-            ChangeVolume(EMixer._MASTER_VOLUME, PlayerPrefs.GetFloat("MasterVolume", 0.5f));
-            ChangeVolume(EMixer._MUSIC_VOLUME, PlayerPrefs.GetFloat("MusicVolume", 0.5f));
-            ChangeVolume(EMixer._SFX_VOLUME, PlayerPrefs.GetFloat("SfxVolume", 0.5f));
+            ChangeVolume(EMixer._MASTER_VOLUME, PlayerPrefs.GetFloat(Constants.MasterVolume, 0.5f));
+            ChangeVolume(EMixer._MUSIC_VOLUME, PlayerPrefs.GetFloat(Constants.MusicVolume, 0.5f));
+            ChangeVolume(EMixer._SFX_VOLUME, PlayerPrefs.GetFloat(Constants.SfxVolume, 0.5f));
         }
         public void Awake()
         {
             // The pool and music objects are created as separate root objects, so each one also
             // needs its own DontDestroyOnLoad call below.
             DontDestroyOnLoad(transform.gameObject);
-            _aSFXAudioPool = new GameObject[32];
-            for (int x = 0; x < 32; x++)
+            _aSFXAudioPool = new GameObject[Constants.PoolSize_AudioSFX];
+            for (int x = 0; x < Constants.PoolSize_AudioSFX; x++)
             {
                 _aSFXAudioPool[x] = new GameObject { name = "SFX_Pool_" + x };
                 AudioSource audio = _aSFXAudioPool[x].AddComponent<AudioSource>();

@@ -321,9 +321,9 @@ namespace CwtD
         }
 
         private void PlayerHealed(bool isDevil) {
-            // Capped at 9 no matter the game type. Healing never gives a special card or ends the
-            // game.
-            int healAmount = Mathf.Min(_damageMultiplier, 9 - (isDevil ? _devilHealth : _pcHealth));
+            // Capped at MAX_HEALTH no matter the game type. Healing never gives a special card or
+            // ends the game.
+            int healAmount = Mathf.Min(_damageMultiplier, MAX_HEALTH - (isDevil ? _devilHealth : _pcHealth));
             for (int i = 0; i < healAmount; i++) {
                 if (isDevil)
                 {

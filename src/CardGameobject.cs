@@ -137,7 +137,7 @@ namespace CwtD
                 SpecialCard.RemoveOpponentCard => _removeOpponentCardTexture,
                 SpecialCard.Healing => _healTexture,
                 SpecialCard.Cheese => _cheeseTexture,
-                _ => (Texture)Resources.Load("Nothing"),
+                _ => (Texture)Resources.Load(Constants.NothingSpritePath),
             };
             _cardIcon.SetTextureInstant(texture);
         }

@@ -81,7 +81,7 @@ namespace CwtD
 
         public void ResetScene()
         {
-            SceneManager.LoadScene("MainScene", LoadSceneMode.Single);
+            SceneManager.LoadScene(Constants.MainSceneName, LoadSceneMode.Single);
         }
 
         /// <summary>

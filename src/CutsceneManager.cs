@@ -77,7 +77,7 @@ namespace CwtD
 
             // Loads the asset named "CutsceneDB" from a Resources folder; a missing asset makes db
             // null and the next line throws.
-            CutsceneDB db = Resources.Load("CutsceneDB") as CutsceneDB;
+            CutsceneDB db = Resources.Load(Constants.CutsceneDBResourcesPath) as CutsceneDB;
             Sequences = db.Sequences;
             SaveFile = GameManager.SaveFile;
 
@@ -196,7 +196,7 @@ namespace CwtD
                     // graph, letting the developer menu play a single node.
                     if(DebugReset)
                     {
-                        SceneManager.LoadScene("MainScene", LoadSceneMode.Single);
+                        SceneManager.LoadScene(Constants.MainSceneName, LoadSceneMode.Single);
                         return;
                     }
                     DoNextSequence();

@@ -108,7 +108,7 @@ namespace CwtD
 
             // -1 marks a language that was never chosen; any other stored value is used as an
             // index into the available locales.
-            if (PlayerPrefs.GetInt("Language", -1) == -1)
+            if (PlayerPrefs.GetInt(Constants.Language, -1) == -1)
             {
                 // The state check lets CreateNewPersistent set the state before this scene loads,
                 // so a loaded game is not sent back to a start screen.
@@ -122,7 +122,7 @@ namespace CwtD
                 if (GameState == GameState.None)
                 {
                     // A stored index past the end of the locale list throws here.
-                    LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[PlayerPrefs.GetInt("Language", -1)];
+                    LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[PlayerPrefs.GetInt(Constants.Language, -1)];
                     ChangeGameState(GameState.SplashScreen);
 
                 }
@@ -159,13 +159,13 @@ namespace CwtD
                 case GameState.SplashScreen:
                     // The splash screen is loaded additively with no fade or unload, since it only
                     // follows start-up when nothing else is loaded.
-                    SceneManager.LoadSceneAsync("SplashScreen", LoadSceneMode.Additive);
+                    SceneManager.LoadSceneAsync(Constants.SplashScreenSceneName, LoadSceneMode.Additive);
                     break;
 
                 case GameState.MainMenu:
                     AudioManager.StopAllSounds();
                     MainMenuSubmenu = MainMenuSubmenu.Main;
-                    Instance.StartCoroutine(Instance.ChangeScene("MainMenu"));
+                    Instance.StartCoroutine(Instance.ChangeScene(Constants.MainMenuSceneName));
                     // Music is crossfaded on the audio manager's own coroutine, apart from the
                     // scene change.
                     AudioManager.StartCoroutine(AudioManager.CrossfadeMusic(EGameMusic._MAIN_MENU));
@@ -174,7 +174,7 @@ namespace CwtD
                 case GameState.InGame:
                     AudioManager.StopAllSounds();
                     InGameState = InGameState.None;
-                    Instance.StartCoroutine(Instance.ChangeScene("MainScene"));
+                    Instance.StartCoroutine(Instance.ChangeScene(Constants.MainSceneName));
                     AudioManager.StartCoroutine(AudioManager.CrossfadeMusic(EGameMusic._INTRO));
                     break;
 
@@ -209,7 +209,7 @@ namespace CwtD
                 throw new System.InvalidOperationException("Cannot create a new persistent scene when one already exists!");
             }
             GameState = currentState;
-            SceneManager.LoadSceneAsync("Persistent", LoadSceneMode.Additive);
+            SceneManager.LoadSceneAsync(Constants.PersistentSceneName, LoadSceneMode.Additive);
         }
 
         IEnumerator ChangeScene(string newScene)

@@ -367,7 +367,7 @@ namespace CwtD
                         // The spawn point and rotation are fixed world values.
                         // MoveSpecialCardToHand then reparents the card and moves it to the hand's
                         // local origin.
-                        GameObject specialCardGO = UnityEngine.Object.Instantiate(Resources.Load("Prefabs/SpecialCard"),
+                        GameObject specialCardGO = UnityEngine.Object.Instantiate(Resources.Load(Constants.SpecialCardObjectPath),
                         new Vector3(1.7409f, 1.3742f, -2.1230f),
                         Quaternion.Euler(-90f, 0f, 0f)) as GameObject;
                         CardGameobject card = specialCardGO.GetComponent<CardGameobject>();

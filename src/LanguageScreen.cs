@@ -16,7 +16,7 @@ namespace CwtD
         /// </summary>
         public void ButtonPressed(int localeId)
         {
-            PlayerPrefs.SetInt("Language", localeId);
+            PlayerPrefs.SetInt(Constants.Language, localeId);
             LocalizationSettings.SelectedLocale = LocalizationSettings.AvailableLocales.Locales[localeId];
             GameManager.ChangeGameState(GameState.SplashScreen);
             Toggle(false);

@@ -13,7 +13,7 @@ namespace CwtD
         {
             // If the first loaded scene isn't Persistent, this scene was opened directly. The
             // persistent scene is created and the event runs.
-            if (SceneManager.GetSceneAt(0) != SceneManager.GetSceneByName("Persistent"))
+            if (SceneManager.GetSceneAt(0) != SceneManager.GetSceneByName(Constants.PersistentSceneName))
             {
                 Debug.Log("No pre-existing persistent scene was found, creating one...");
                 GameManager.CreateNewPersistent(_whatTheGameStateShouldBe);

@@ -12,7 +12,7 @@ namespace CwtD
         }
 
         public void GoTo2DProto() => SceneManager.LoadScene("SampleScene");
-        public void GoTo3DPreview() => SceneManager.LoadScene("MainScene");
+        public void GoTo3DPreview() => SceneManager.LoadScene(Constants.MainSceneName);
         public void Quit() => Application.Quit();
     }
 }

@@ -231,7 +231,7 @@ namespace CwtD
         private string GetPCSaveFilePath()
         {
             return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments),
-                "Cards with the Devil", "Save", "CwtD.save");
+                "Cards with the Devil", "Save", Constants.PCSaveFileName);
         }
         #endregion
     }
