@@ -24,12 +24,12 @@ namespace CwtD
         private IEnumerator _bloodDrip;
         private IEnumerator _distortion;
 
-        public bool SceneTranstionInProgress { get; private set; }
+        public bool SceneTransitionInProgress { get; private set; }
 
 
         private void Awake()
         {
-            SceneTranstionInProgress = false;
+            SceneTransitionInProgress = false;
 
             // Read before anything changes them; nothing later in this class writes _Contrast or
             // _Saturation on this material.
@@ -55,13 +55,13 @@ namespace CwtD
             _grabPassMaterial.SetFloat("_Contrast", _grabPassContrast + Mathf.Sin(Time.time) * _grabPassContrastFluctuation);
         }
 
-        public void SceneTranstionFade(bool isFadeToBlackTransition)
+        public void SceneTransitionFade(bool isFadeToBlackTransition)
         {
             StartCoroutine(IESceneTransitionFade(isFadeToBlackTransition));
         }
         /// <summary>
         /// Animates over about one second of unscaled time, so it still runs when timeScale is
-        /// zero. SceneTranstionInProgress is set only after the fade ends: true after a fade to
+        /// zero. SceneTransitionInProgress is set only after the fade ends: true after a fade to
         /// black, false after a fade back in.
         /// </summary>
         private IEnumerator IESceneTransitionFade(bool isFadeToBlackTransition)
@@ -80,7 +80,7 @@ namespace CwtD
             }
             // Snaps to the exact end value, because the loop stops as soon as progress passes 1.
             _renderTextureMaterial.SetFloat("_SceneTransitionProgress", target);
-            SceneTranstionInProgress = isFadeToBlackTransition;
+            SceneTransitionInProgress = isFadeToBlackTransition;
         }
 
         /// <summary>

@@ -53,28 +53,28 @@ namespace CwtD
                 throw new ArgumentException("No deck by the name \"" + name + "\" exists!"); 
             }
 
-            List<Card> resalt = new List<Card>();
+            List<Card> result = new List<Card>();
 
             foreach(CardReference cr in deck.Cards)
             {
-                resalt.Add(new Card(cr.Number, cr.Color, db.GetCardByUUID(cr.UUID)));
+                result.Add(new Card(cr.Number, cr.Color, db.GetCardByUUID(cr.UUID)));
             }
 
             if (deck.NotShuffled)
             {
-                return resalt;
+                return result;
             }
 
-            for (int i = resalt.Count - 1; i > 0; i--)
+            for (int i = result.Count - 1; i > 0; i--)
             {
                 // Range with int bounds excludes the upper bound, so the index is drawn from 0..i
                 // and the card at i may stay where it is.
                 int rando = UnityEngine.Random.Range(0, i + 1);
 
-                (resalt[i], resalt[rando]) = (resalt[rando], resalt[i]);
+                (result[i], result[rando]) = (result[rando], result[i]);
             }
 
-            return resalt;
+            return result;
         }
     }
 }

@@ -14,11 +14,11 @@ namespace CwtD
         private MaterialPropertyBlock _mpb;
 
         private float _duration = 0;
-        private List<Texture> _newText;
+        private List<Texture> _newTexture;
 
         private void Initialize()
         {
-            _newText = new List<Texture>();
+            _newTexture = new List<Texture>();
 
             _mpb = new MaterialPropertyBlock();
             _renderer.GetPropertyBlock(_mpb);
@@ -46,7 +46,7 @@ namespace CwtD
         public void SetTexture(Texture texture)
         {
             if (_mpb == null) { Initialize(); }
-            _newText.Add(texture);
+            _newTexture.Add(texture);
         }
 
         private void Update()
@@ -64,7 +64,7 @@ namespace CwtD
                 else
                 {
                     // Second half: the queued texture is shown and distortion falls back to 0.
-                    SetTextureProperty(_newText[0]);
+                    SetTextureProperty(_newTexture[0]);
                     SetDistortionProperty(Mathf.Lerp(1, 0, (interpolater * 2)-1));
                 }
                 
@@ -73,13 +73,13 @@ namespace CwtD
                 if (_duration <= 0)
                 {
                     SetDistortionProperty(0);
-                    _newText.RemoveAt(0);
+                    _newTexture.RemoveAt(0);
                 }
             }
 
             // The null check is needed because Update can run before any SetTexture call has
             // created the queue.
-            if (_newText != null && _duration <= 0 && _newText.Count > 0)
+            if (_newTexture != null && _duration <= 0 && _newTexture.Count > 0)
             {
                 _duration = 1;
             }

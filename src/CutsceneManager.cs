@@ -288,68 +288,68 @@ namespace CwtD
         /// </summary>
         private bool CheckCondition(Sequence sequence)
         {
-            bool resultOne = false;
-            bool resultFour = false;
-            bool resultFive = false;
+            bool lostLastGameResult = false;
+            bool lostInTotalResult = false;
+            bool friendsDiedResult = false;
 
             switch (sequence.HowManyLimbsHasThePlayerLostLastGameEquation)
             {
                 case Equation.Ignore:
-                    resultOne = true;
+                    lostLastGameResult = true;
                     break;
                 case Equation.Equals:
-                    resultOne = sequence.HowManyLimbsHasThePlayerLostLastGame == SaveFile.HowManyLimbsHasThePlayerLostLastGame;
+                    lostLastGameResult = sequence.HowManyLimbsHasThePlayerLostLastGame == SaveFile.HowManyLimbsHasThePlayerLostLastGame;
                     break;
                 case Equation.DoesNotEqual:
-                    resultOne = !(sequence.HowManyLimbsHasThePlayerLostLastGame == SaveFile.HowManyLimbsHasThePlayerLostLastGame);
+                    lostLastGameResult = !(sequence.HowManyLimbsHasThePlayerLostLastGame == SaveFile.HowManyLimbsHasThePlayerLostLastGame);
                     break;
                 case Equation.IsGreaterThan:
-                    resultOne = sequence.HowManyLimbsHasThePlayerLostLastGame < SaveFile.HowManyLimbsHasThePlayerLostLastGame;
+                    lostLastGameResult = sequence.HowManyLimbsHasThePlayerLostLastGame < SaveFile.HowManyLimbsHasThePlayerLostLastGame;
                     break;
                 case Equation.IsLessThan:
-                    resultOne = sequence.HowManyLimbsHasThePlayerLostLastGame > SaveFile.HowManyLimbsHasThePlayerLostLastGame;
+                    lostLastGameResult = sequence.HowManyLimbsHasThePlayerLostLastGame > SaveFile.HowManyLimbsHasThePlayerLostLastGame;
                     break;
             }
 
             switch (sequence.HowManyLimbsHasThePlayerLostInTotalEquation)
             {
                 case Equation.Ignore:
-                    resultFour = true;
+                    lostInTotalResult = true;
                     break;
                 case Equation.Equals:
-                    resultFour = sequence.HowManyLimbsHasThePlayerLostInTotal == SaveFile.HowManyLimbsHasThePlayerLostInTotal;
+                    lostInTotalResult = sequence.HowManyLimbsHasThePlayerLostInTotal == SaveFile.HowManyLimbsHasThePlayerLostInTotal;
                     break;
                 case Equation.DoesNotEqual:
-                    resultFour = !(sequence.HowManyLimbsHasThePlayerLostInTotal == SaveFile.HowManyLimbsHasThePlayerLostInTotal);
+                    lostInTotalResult = !(sequence.HowManyLimbsHasThePlayerLostInTotal == SaveFile.HowManyLimbsHasThePlayerLostInTotal);
                     break;
                 case Equation.IsGreaterThan:
-                    resultFour = sequence.HowManyLimbsHasThePlayerLostInTotal < SaveFile.HowManyLimbsHasThePlayerLostInTotal;
+                    lostInTotalResult = sequence.HowManyLimbsHasThePlayerLostInTotal < SaveFile.HowManyLimbsHasThePlayerLostInTotal;
                     break;
                 case Equation.IsLessThan:
-                    resultFour = sequence.HowManyLimbsHasThePlayerLostInTotal > SaveFile.HowManyLimbsHasThePlayerLostInTotal;
+                    lostInTotalResult = sequence.HowManyLimbsHasThePlayerLostInTotal > SaveFile.HowManyLimbsHasThePlayerLostInTotal;
                     break;
             }
 
             switch (sequence.HowManyTimesHaveFriendsDiedInTotalEquation)
             {
                 case Equation.Ignore:
-                    resultFive = true;
+                    friendsDiedResult = true;
                     break;
                 case Equation.Equals:
-                    resultFive = sequence.HowManyTimesHaveFriendsDiedInTotal == SaveFile.HowManyTimesHaveFriendsDiedInTotal;
+                    friendsDiedResult = sequence.HowManyTimesHaveFriendsDiedInTotal == SaveFile.HowManyTimesHaveFriendsDiedInTotal;
                     break;
                 case Equation.DoesNotEqual:
-                    resultFive = !(sequence.HowManyTimesHaveFriendsDiedInTotal == SaveFile.HowManyTimesHaveFriendsDiedInTotal);
+                    friendsDiedResult = !(sequence.HowManyTimesHaveFriendsDiedInTotal == SaveFile.HowManyTimesHaveFriendsDiedInTotal);
                     break;
                 case Equation.IsGreaterThan:
-                    resultFive = sequence.HowManyTimesHaveFriendsDiedInTotal < SaveFile.HowManyTimesHaveFriendsDiedInTotal;
+                    friendsDiedResult = sequence.HowManyTimesHaveFriendsDiedInTotal < SaveFile.HowManyTimesHaveFriendsDiedInTotal;
                     break;
                 case Equation.IsLessThan:
-                    resultFive = sequence.HowManyTimesHaveFriendsDiedInTotal > SaveFile.HowManyTimesHaveFriendsDiedInTotal;
+                    friendsDiedResult = sequence.HowManyTimesHaveFriendsDiedInTotal > SaveFile.HowManyTimesHaveFriendsDiedInTotal;
                     break;
             }
 
-            return (resultOne && resultFour && resultFive);
+            return (lostLastGameResult && lostInTotalResult && friendsDiedResult);
         }
 
         private void YouBrokeIt()
@@ -672,12 +672,12 @@ namespace CwtD
 
         public void StartFadeToBlack()
         {
-            GameManager.CameraEffects.SceneTranstionFade(true);
+            GameManager.CameraEffects.SceneTransitionFade(true);
         }
 
         public void EndFadeToBlack()
         {
-            GameManager.CameraEffects.SceneTranstionFade(false);
+            GameManager.CameraEffects.SceneTransitionFade(false);
         }
 
         /// <summary>

@@ -70,11 +70,11 @@ namespace CwtD
             _timeSinceLastCheeseCard++;
             _timeSinceLastHealingCard++;
 
-            List<CardGameobject> resalt = new List<CardGameobject>();
+            List<CardGameobject> result = new List<CardGameobject>();
 
             if (ownedSpecialCards.Count == 0)
             {
-                return resalt;
+                return result;
             }
 
             // Below 7 devil health, healing gets a priority; otherwise healing scores 0.
@@ -221,13 +221,13 @@ namespace CwtD
                 // Low fear, or owning only one special card, plays just the top card.
                 if (fear < 40 || ownedSpecialCards.Count == 1)
                 {
-                    resalt.Add(cardPlayList.Values[cardPlayList.Count - 1]);
+                    result.Add(cardPlayList.Values[cardPlayList.Count - 1]);
 
-                    if (resalt[0].SpecialCard == SpecialCard.Healing)
+                    if (result[0].SpecialCard == SpecialCard.Healing)
                     {
                         _timeSinceLastHealingCard = 0;
                     }
-                    else if (resalt[0].SpecialCard == SpecialCard.Cheese)
+                    else if (result[0].SpecialCard == SpecialCard.Cheese)
                     {
                         _timeSinceLastCheeseCard = 0;
                     }
@@ -243,7 +243,7 @@ namespace CwtD
                             break;
                         }
 
-                        resalt.Add(cardPlayList.Values[i]);
+                        result.Add(cardPlayList.Values[i]);
 
                         if(cardPlayList.Values[i].SpecialCard == SpecialCard.Healing)
                         {
@@ -265,7 +265,7 @@ namespace CwtD
                 }
             }
 
-            return resalt;
+            return result;
         }
 
         /// <summary>

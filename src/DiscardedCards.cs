@@ -83,9 +83,9 @@ namespace CwtD
             }
         }
 
-        public void RecoveringActivated(bool cheater)
+        public void RecoveringActivated(bool toggle)
         {
-            _recoveringCard = cheater;
+            _recoveringCard = toggle;
         }
 
         public void PutCardToSide(CardGameobject card)

@@ -215,7 +215,7 @@ namespace CwtD
         IEnumerator ChangeScene(string newScene)
         {
             AudioManager.FadeOutMusic();
-            _cameraEffects.SceneTranstionFade(true);
+            _cameraEffects.SceneTransitionFade(true);
             List<Scene> nonPersistentScenes = new List<Scene>();
             // Scenes are gathered before the fade so the list holds only what was loaded when the
             // change began. Build index 0 is kept as the persistent scene that owns this manager
@@ -231,7 +231,7 @@ namespace CwtD
 
             // Waits for the fade flag to report in progress before unloading, so old scenes are
             // removed while the screen is covered rather than in view.
-            yield return new WaitUntil(() => _cameraEffects.SceneTranstionInProgress);
+            yield return new WaitUntil(() => _cameraEffects.SceneTransitionInProgress);
 
             foreach (Scene scene in nonPersistentScenes)
             {
@@ -258,7 +258,7 @@ namespace CwtD
             // next scene never starts from the previous view.
             Camera.main.transform.localPosition = Vector3.zero;
             Camera.main.transform.localRotation = Quaternion.identity;
-            _cameraEffects.SceneTranstionFade(false);
+            _cameraEffects.SceneTransitionFade(false);
         }
 
         public static void UnlockBit(int index)

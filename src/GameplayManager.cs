@@ -1483,15 +1483,15 @@ namespace CwtD
 
         private List<CardGameobject> GetDevilCardsOnTable()
         {
-            List<CardGameobject> cardsInHand = new List<CardGameobject>();
+            List<CardGameobject> cardsOnTable = new List<CardGameobject>();
             foreach (CardGameobject card in _devilRPSCards)
             {
                 if (card.RPSCard.OnTable)
                 {
-                    cardsInHand.Add(card);
+                    cardsOnTable.Add(card);
                 }
             }
-            return cardsInHand;
+            return cardsOnTable;
         }
 
         private List<CardGameobject> GetPCCardsInHand()

@@ -207,8 +207,8 @@ namespace CwtD
 
             // Only whole bytes are written. SetFlagValue grows the list in eights, so no flag is
             // left over.
-            int flagIndex = _flags.Count / 8;
-            for (int i = 0; i < flagIndex; i++)
+            int flagByteCount = _flags.Count / 8;
+            for (int i = 0; i < flagByteCount; i++)
             {
                 byte currentFlagByte = 0b_0000;
                 for (int j = 0; j < 8; j++)
