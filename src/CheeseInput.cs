@@ -236,8 +236,8 @@ namespace CwtD
             }
 
             // Remaining fraction 0..1; for example 10 of 25 bites left gives 0.4.
-            var playerCheeseScale = (float)_playerCheeseBitesLeft / (float)_maxCheeseBiteCount;
-            var devilCheeseScale = (float)_devilCheeseBitesLeft / (float)_maxCheeseBiteCount;
+            var playerCheeseScale = (float)_playerCheeseBitesLeft / _maxCheeseBiteCount;
+            var devilCheeseScale = (float)_devilCheeseBitesLeft / _maxCheeseBiteCount;
             // Blends circ and linear shrink with weight f/3 + 0.75: full cheese weighs 1.08 and
             // empty 0.75, so the cheese drops off faster near the end.
             _playerCheeseTransform.localScale = _cheeseScale * Mathf.Lerp(EaseOutCircThatIAlsoNickedFromTheInterwebs(playerCheeseScale), playerCheeseScale, playerCheeseScale/3 + 0.75f);

@@ -199,12 +199,9 @@ namespace CwtD
 
         private void Awake()
         {
-            // _pCSpecialCards is assigned twice in this method. The second assignment replaces the
-            // first list with a new empty one.
             _pCSpecialCards = new List<CardGameobject>();
             _devilSpecialCards = new List<CardGameobject>();
             _gameEvents = new List<GameEvent>();
-            _pCSpecialCards = new List<CardGameobject>();
 
             // The logic object creates the card data and hands back both decks. The loop below
             // assumes _pcRPSCards and _devilRPSCards each have at least as many slots as pcCards
